@@ -1,0 +1,116 @@
+using System;
+using System.Diagnostics;
+using System.ServiceProcess;
+using System.Timers;
+using System.Configuration;
+using System.Net.Mail;
+using Velsanor.LogoCRM.MailTicket.Business;
+using Velsanor.Utilities;
+using Velsanor.LogoCRM.MailTicket.Business.Classes.Models;
+
+namespace Velsanor.LogoCRM.WinService
+{
+    public partial class Service1 : ServiceBase
+    {
+        private BusinessLayer _MyBll;
+        private System.Timers.Timer mytimer;
+        private Velsanor.Utilities.Utilities MyUtil;
+        private LLog _MyLog;
+        public Service1()
+        {
+            InitializeComponent();
+            try
+            {
+                LLog.CreateFiles();
+                MyUtil = new Velsanor.Utilities.Utilities();
+                _MyBll = new BusinessLayer();
+                _MyLog = new LLog();
+            }
+            catch (Exception err)
+            {
+                MyUtil.WriteEventLogRecord("VelsanorSoftware", "VelsanorSoftware", "Servis başlangıç hatası: " + err.Message, EventLogEntryType.Error);
+                LLog.DeleteFiles();
+                LLog.CreateFiles();
+                LLog.WriteFiles();
+            }
+        }
+
+        protected override void OnStart(string[] args)
+        {
+            var time = ConfigurationManager.AppSettings["time"];
+            // The "time" setting is the interval in milliseconds. It must parse as a number, and
+            // Timer rejects zero or negative values.
+            double mytime = Convert.ToDouble(time);
+            mytimer = new System.Timers.Timer(mytime);
+            mytimer.Elapsed += Mytimer_Elapsed;
+            mytimer.Enabled = true;
+            mytimer.Start();
+            MyUtil.WriteEventLogRecord("VelsanorSoftware", "VelsanorSoftware", "Servis başlamıştır.", EventLogEntryType.SuccessAudit);
+        }
+
+        private void Mytimer_Elapsed(object sender, ElapsedEventArgs e)
+        {
+            try
+            {
+                DateTime timeNow = DateTime.Now;
+                var _TimeNow = timeNow.ToString("dd MMMM yyyy hh:mm:ss tt");
+                var TimeStart = _MyLog.ReadFiles();
+                // The stored last-run text must parse with the current culture, or the catch below
+                // resets the log files.
+                DateTime timeStart = Convert.ToDateTime(TimeStart);
+                TimeSpan difference = DateTime.Now - timeStart;
+                // Minutes is only the minutes part of the span, 0 to 59, not the total: 75 minutes
+                // elapsed gives 15.
+                int newtime = difference.Minutes;
+                // Above 10 minutes the elapsed minutes are passed on. Otherwise the configured
+                // "time" value is passed as is.
+                if (newtime > 10)
+                {
+                    _MyBll.GetMailList(newtime.ToString());
+                }
+                else
+                {
+                    var time = ConfigurationManager.AppSettings["time"];
+                    MyUtil.WriteEventLogRecord("VelsanorSoftware", "VelsanorSoftware", "Timer çalışmıştır. Mailler kontrol edilecektir.", EventLogEntryType.SuccessAudit);
+                    // Stopping here keeps Elapsed from firing again while mails are fetched. The
+                    // finally block restarts it.
+                    mytimer.Stop();
+                    _MyBll.GetMailList(time);
+                }
+            }
+            catch (Exception err)
+            {
+                MyUtil.WriteEventLogRecord("VelsanorSoftware", "VelsanorSoftware", "Mail işleme hatası: " + err.Message, EventLogEntryType.Error);
+                // After any failure the log files are deleted, created and written again, so the
+                // next tick reads a fresh start time.
+                LLog.DeleteFiles();
+                LLog.CreateFiles();
+                LLog.WriteFiles();
+            }
+            finally
+            {
+                // Runs on both paths, so the timer always resumes after a tick, even one that
+                // failed.
+                mytimer.Start();
+            }
+        }
+
+        protected override void OnStop()
+        {
+            try
+            {
+                // The log files are rewritten on stop so the next start reads this time.
+                LLog.DeleteFiles();
+                LLog.CreateFiles();
+                LLog.WriteFiles();
+            }
+            catch (Exception err)
+            {
+                MyUtil.WriteEventLogRecord("VelsanorSoftware", "VelsanorSoftware", "Mail işleme hatası: " + err.Message, EventLogEntryType.Error);
+                LLog.DeleteFiles();
+                LLog.CreateFiles();
+                LLog.WriteFiles();
+            }
+        }
+    }
+}
