@@ -52,6 +52,9 @@ namespace Velsanor.LogoCRM.WinService
         {
             try
             {
+                // Stopping here keeps Elapsed from firing again while mails are fetched. The
+                // finally block restarts it.
+                mytimer.Stop();
                 DateTime timeNow = DateTime.Now;
                 var _TimeNow = timeNow.ToString("dd MMMM yyyy hh:mm:ss tt");
                 var TimeStart = _MyLog.ReadFiles();
@@ -59,9 +62,7 @@ namespace Velsanor.LogoCRM.WinService
                 // resets the log files.
                 DateTime timeStart = Convert.ToDateTime(TimeStart);
                 TimeSpan difference = DateTime.Now - timeStart;
-                // Minutes is only the minutes part of the span, 0 to 59, not the total: 75 minutes
-                // elapsed gives 15.
-                int newtime = difference.Minutes;
+                int newtime = (int)difference.TotalMinutes;
                 // Above 10 minutes the elapsed minutes are passed on. Otherwise the configured
                 // "time" value is passed as is.
                 if (newtime > 10)
@@ -72,9 +73,6 @@ namespace Velsanor.LogoCRM.WinService
                 {
                     var time = ConfigurationManager.AppSettings["time"];
                     MyUtil.WriteEventLogRecord("VelsanorSoftware", "VelsanorSoftware", "Timer çalışmıştır. Mailler kontrol edilecektir.", EventLogEntryType.SuccessAudit);
-                    // Stopping here keeps Elapsed from firing again while mails are fetched. The
-                    // finally block restarts it.
-                    mytimer.Stop();
                     _MyBll.GetMailList(time);
                 }
             }
