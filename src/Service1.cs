@@ -21,8 +21,8 @@ namespace Velsanor.LogoCRM.WinService
             InitializeComponent();
             try
             {
-                LLog.CreateFiles();
                 MyUtil = new Velsanor.Utilities.Utilities();
+                LLog.CreateFiles();
                 _MyBll = new BusinessLayer();
                 _MyLog = new LLog();
             }
@@ -64,7 +64,7 @@ namespace Velsanor.LogoCRM.WinService
                 TimeSpan difference = DateTime.Now - timeStart;
                 int newtime = (int)difference.TotalMinutes;
                 // Above 10 minutes the elapsed minutes are passed on. Otherwise the configured
-                // "time" value is passed as is.
+                // "time" interval is passed, turned from milliseconds into minutes.
                 if (newtime > 10)
                 {
                     _MyBll.GetMailList(newtime.ToString());
@@ -73,7 +73,7 @@ namespace Velsanor.LogoCRM.WinService
                 {
                     var time = ConfigurationManager.AppSettings["time"];
                     MyUtil.WriteEventLogRecord("VelsanorSoftware", "VelsanorSoftware", "Timer çalışmıştır. Mailler kontrol edilecektir.", EventLogEntryType.SuccessAudit);
-                    _MyBll.GetMailList(time);
+                    _MyBll.GetMailList(TimeSpan.FromMilliseconds(Convert.ToDouble(time)).TotalMinutes.ToString());
                 }
             }
             catch (Exception err)
@@ -97,6 +97,7 @@ namespace Velsanor.LogoCRM.WinService
         {
             try
             {
+                mytimer.Stop();
                 // The log files are rewritten on stop so the next start reads this time.
                 LLog.DeleteFiles();
                 LLog.CreateFiles();

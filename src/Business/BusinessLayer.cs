@@ -44,8 +44,8 @@ namespace Velsanor.LogoCRM.MailTicket.Business
             using (var command = new NpgsqlCommand("INSERT INTO tickets (sender, subject, body, mail_date) VALUES (@sender, @subject, @body, @date)", connection))
             {
                 command.Parameters.AddWithValue("sender", mail.From);
-                command.Parameters.AddWithValue("subject", mail.Subject);
-                command.Parameters.AddWithValue("body", mail.Body);
+                command.Parameters.AddWithValue("subject", (object)mail.Subject ?? DBNull.Value);
+                command.Parameters.AddWithValue("body", (object)mail.Body ?? DBNull.Value);
                 command.Parameters.AddWithValue("date", mail.Date);
                 connection.Open();
                 command.ExecuteNonQuery();
