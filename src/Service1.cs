@@ -3,10 +3,8 @@ using System.Diagnostics;
 using System.ServiceProcess;
 using System.Timers;
 using System.Configuration;
-using System.Net.Mail;
 using Velsanor.LogoCRM.MailTicket.Business;
 using Velsanor.Utilities;
-using Velsanor.LogoCRM.MailTicket.Business.Classes.Models;
 
 namespace Velsanor.LogoCRM.WinService
 {
@@ -55,8 +53,6 @@ namespace Velsanor.LogoCRM.WinService
                 // Stopping here keeps Elapsed from firing again while mails are fetched. The
                 // finally block restarts it.
                 mytimer.Stop();
-                DateTime timeNow = DateTime.Now;
-                var _TimeNow = timeNow.ToString("dd MMMM yyyy hh:mm:ss tt");
                 var TimeStart = _MyLog.ReadFiles();
                 // The stored last-run text must parse with the current culture, or the catch below
                 // resets the log files.
