@@ -53,10 +53,9 @@ namespace Velsanor.LogoCRM.WinService
                 // Stopping here keeps Elapsed from firing again while mails are fetched. The
                 // finally block restarts it.
                 mytimer.Stop();
-                var TimeStart = _MyLog.ReadFiles();
                 // The stored last-run text must parse with the current culture, or the catch below
                 // resets the log files.
-                DateTime timeStart = Convert.ToDateTime(TimeStart);
+                DateTime timeStart = Convert.ToDateTime(_MyLog.ReadFiles());
                 TimeSpan difference = DateTime.Now - timeStart;
                 int newtime = (int)difference.TotalMinutes;
                 // Above 10 minutes the elapsed minutes are passed on. Otherwise the configured
